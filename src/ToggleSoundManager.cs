@@ -1,5 +1,6 @@
 using UnityEngine.UI;
 using UnityEngine;
+using Game.CrazyBus.Scripts;
 
 public class ToggleSoundManager : MonoBehaviour
 {
@@ -24,7 +25,7 @@ public class ToggleSoundManager : MonoBehaviour
                 toggle.isOn = true;
             }
             // Passes the state after the flip.
-            audioListener.MuteUnmuteAudio(toggle.isOn);
+            audioListener.setSound(toggle.isOn);
            
         }
     }

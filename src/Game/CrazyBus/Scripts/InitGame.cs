@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using BELMEZA;
+using DW;
 using Game.CrazyBus.Scripts.UI;
 
 namespace Game.CrazyBus.Scripts

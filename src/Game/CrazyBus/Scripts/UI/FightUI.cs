@@ -6,6 +6,7 @@ using FairyGUI;
 
 using System;
 using BELMEZA;
+using DW;
 using Game.CrazyBus.Scripts.BaseObjs;
 using Game.CrazyBus.Scripts.UI;
 using LitJson;
