@@ -171,9 +171,9 @@ namespace CrazyBus.Example
                     continue;
                 }
                 var line = new StringBuilder(new string(' ', depth * 2) + obj.name);
-                if (!string.IsNullOrEmpty(obj.text))
+                if (obj is GTextField && !string.IsNullOrEmpty(obj.text))
                 {
-                    line.Append(" \"" + obj.text + "\"");
+                    line.Append(" \"" + obj.text.Replace("\n", "\\n") + "\"");
                 }
                 if (obj is GComponent component)
                 {
