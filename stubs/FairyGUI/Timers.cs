@@ -1,5 +1,6 @@
 // Stand-in for FairyGUI's Timers (no Unity here): timers advanced by the engine stand-in's frame
 // loop through Tick(), on unscaled time.
+using System;
 using System.Collections.Generic;
 
 namespace FairyGUI
@@ -7,26 +8,24 @@ namespace FairyGUI
     public delegate void TimerCallback(object param);
 
     /// <summary>
-    /// As in FairyGUI: a callback is its own key, so adding one that is there already updates it;
-    /// a timer fires at most once a tick; repeat 0 or less runs for ever; callbacks may add and
-    /// remove timers (one added during a tick starts counting at the next tick).
+    /// A callback is its own key, so adding one that is there already updates it; a timer fires at
+    /// most once a tick; repeat 0 or less runs for ever; callbacks may add and remove timers. A
+    /// callback that throws is logged, as the engine logs a script's exception, and the others run.
     /// </summary>
     public class Timers
     {
-        private class Anymous_T
+        private class Entry
         {
             public float interval;
             public int repeat;
             public TimerCallback callback;
             public object param;
             public float elapsed;
-            public bool deleted;
         }
 
         private static Timers _inst;
 
-        private readonly Dictionary<TimerCallback, Anymous_T> _items = new Dictionary<TimerCallback, Anymous_T>();
-        private readonly List<Anymous_T> _order = new List<Anymous_T>();
+        private readonly List<Entry> _entries = new List<Entry>();
 
         public static Timers inst
         {
@@ -45,25 +44,23 @@ namespace FairyGUI
             _inst = null;
         }
 
+        private Entry Find(TimerCallback callback)
+        {
+            return _entries.Find(entry => entry.callback == callback);
+        }
+
         public void Add(float interval, int repeat, TimerCallback callback, object callbackParam = null)
         {
-            if (callback == null)
+            Entry entry = Find(callback);
+            if (entry == null)
             {
-                return;
+                entry = new Entry { callback = callback };
+                _entries.Add(entry);
             }
-            Anymous_T t;
-            if (!_items.TryGetValue(callback, out t))
-            {
-                t = new Anymous_T();
-                t.callback = callback;
-                _items.Add(callback, t);
-                _order.Add(t);
-            }
-            t.interval = interval;
-            t.repeat = repeat;
-            t.param = callbackParam;
-            t.elapsed = 0;
-            t.deleted = false;
+            entry.interval = interval;
+            entry.repeat = repeat;
+            entry.param = callbackParam;
+            entry.elapsed = 0;
         }
 
         public void AddUpdate(TimerCallback callback, object callbackParam = null)
@@ -73,13 +70,7 @@ namespace FairyGUI
 
         public void Remove(TimerCallback callback)
         {
-            Anymous_T t;
-            if (callback != null && _items.TryGetValue(callback, out t))
-            {
-                t.deleted = true;
-                _items.Remove(callback);
-                _order.Remove(t);
-            }
+            _entries.Remove(Find(callback));
         }
 
         /// <summary>
@@ -88,47 +79,29 @@ namespace FairyGUI
         /// </summary>
         public void Tick()
         {
-            float dt = UnityEngine.Time.unscaledDeltaTime;
-            Anymous_T[] running = _order.ToArray();
-            try
+            foreach (Entry entry in _entries.ToArray())
             {
-                foreach (Anymous_T t in running)
+                if (!_entries.Contains(entry))
                 {
-                    if (t.deleted)
-                    {
-                        continue;
-                    }
-                    t.elapsed += dt;
-                    if (t.elapsed < t.interval)
-                    {
-                        continue;
-                    }
-                    t.elapsed -= t.interval;
-                    if (t.elapsed < 0 || t.elapsed > 0.03f)
-                    {
-                        t.elapsed = 0;
-                    }
-                    if (t.repeat > 0)
-                    {
-                        t.repeat--;
-                        if (t.repeat == 0)
-                        {
-                            t.deleted = true;
-                        }
-                    }
-                    t.callback(t.param);
+                    continue;
                 }
-            }
-            finally
-            {
-                for (int i = _order.Count - 1; i >= 0; i--)
+                entry.elapsed += UnityEngine.Time.unscaledDeltaTime;
+                if (entry.elapsed < entry.interval)
                 {
-                    Anymous_T t = _order[i];
-                    if (t.deleted)
-                    {
-                        _order.RemoveAt(i);
-                        _items.Remove(t.callback);
-                    }
+                    continue;
+                }
+                entry.elapsed = entry.elapsed - entry.interval < entry.interval ? entry.elapsed - entry.interval : 0;
+                if (entry.repeat > 0 && --entry.repeat == 0)
+                {
+                    _entries.Remove(entry);
+                }
+                try
+                {
+                    entry.callback(entry.param);
+                }
+                catch (Exception e)
+                {
+                    UnityEngine.EngineLoop.LogException(e);
                 }
             }
         }

@@ -19,17 +19,50 @@ namespace UnityEngine
 
         public static bool QuitRequested { get; internal set; }
 
-        static List<MonoBehaviour> Behaviours()
+        static int changes;
+        static int listedChanges = -1;
+        static List<GameObject> objects;
+        static List<MonoBehaviour> behaviours;
+        static List<Collider> colliders;
+        static List<Rigidbody> bodies;
+
+        /// <summary>A tree entered or left the scene, or a component was added or removed.</summary>
+        internal static void SceneChanged()
         {
-            var list = new List<MonoBehaviour>();
-            foreach (var root in roots.ToList())
+            changes++;
+        }
+
+        /// <summary>The scene's objects in hierarchy order, listed anew after each change.</summary>
+        internal static List<GameObject> SceneObjects()
+        {
+            if (listedChanges != changes)
             {
-                foreach (var go in root.SelfAndDescendants())
-                {
-                    list.AddRange(go.components.OfType<MonoBehaviour>());
-                }
+                listedChanges = changes;
+                objects = roots.ToList().SelectMany(root => root.SelfAndDescendants()).ToList();
+                var components = objects.SelectMany(go => go.components).ToList();
+                behaviours = components.OfType<MonoBehaviour>().ToList();
+                colliders = components.OfType<Collider>().ToList();
+                bodies = components.OfType<Rigidbody>().ToList();
             }
-            return list;
+            return objects;
+        }
+
+        internal static List<MonoBehaviour> Behaviours()
+        {
+            SceneObjects();
+            return behaviours;
+        }
+
+        internal static List<Collider> Colliders()
+        {
+            SceneObjects();
+            return colliders;
+        }
+
+        internal static List<Rigidbody> Bodies()
+        {
+            SceneObjects();
+            return bodies;
         }
 
         static void Send(string message, bool startedOnly = true)
@@ -69,10 +102,12 @@ namespace UnityEngine
                 fixedAccumulator -= Time.fixedDeltaTime;
                 float frameDelta = Time.deltaTime;
                 Time.deltaTime = Time.fixedDeltaTime;
+                Physics.Sync();
                 Send("FixedUpdate");
                 Physics.Step(Time.fixedDeltaTime);
                 Time.deltaTime = frameDelta;
             }
+            Physics.Sync();
             RunStarts();
             Send("Update");
             Guard(FairyGUI.Timers.inst.Tick);

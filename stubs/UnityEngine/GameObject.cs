@@ -71,6 +71,7 @@ namespace UnityEngine
             {
                 go.inScene = true;
             }
+            EngineLoop.SceneChanged();
             if (transform.parent == null)
             {
                 EngineLoop.roots.Add(this);
@@ -118,6 +119,7 @@ namespace UnityEngine
             var component = (Component)Activator.CreateInstance(type);
             component.gameObject = this;
             components.Add(component);
+            EngineLoop.SceneChanged();
             if (inScene && activeInHierarchy && component is MonoBehaviour behaviour)
             {
                 behaviour.AwakeOnce();
@@ -168,20 +170,12 @@ namespace UnityEngine
             destroyed = true;
             transform.DetachFromParent();
             EngineLoop.roots.Remove(this);
+            EngineLoop.SceneChanged();
         }
 
         static IEnumerable<GameObject> ActiveSceneObjects()
         {
-            foreach (var root in EngineLoop.roots.ToList())
-            {
-                foreach (var go in root.SelfAndDescendants())
-                {
-                    if (go.activeInHierarchy)
-                    {
-                        yield return go;
-                    }
-                }
-            }
+            return EngineLoop.SceneObjects().Where(go => !go.destroyed && go.activeInHierarchy);
         }
 
         /// <summary>An active scene object by name, or by a path from a root ("map/Camera/Main Camera").</summary>

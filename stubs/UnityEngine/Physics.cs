@@ -201,20 +201,31 @@ namespace UnityEngine
                 Mathf.Abs(x.z) + Mathf.Abs(y.z) + Mathf.Abs(z.z));
         }
 
-        static List<Collider> ActiveColliders()
+        static List<(Collider collider, Vector3 min, Vector3 max)> boxes;
+
+        /// <summary>
+        /// The active colliders' boxes, taken once and kept until the next Sync: as in the engine,
+        /// queries see the physics scene as the last step or sync left it.
+        /// </summary>
+        static List<(Collider collider, Vector3 min, Vector3 max)> Boxes()
         {
-            var list = new List<Collider>();
-            foreach (var root in EngineLoop.roots.ToList())
+            if (boxes == null)
             {
-                foreach (var go in root.SelfAndDescendants())
+                boxes = new List<(Collider, Vector3, Vector3)>();
+                foreach (var collider in EngineLoop.Colliders())
                 {
-                    if (go.activeInHierarchy)
+                    if (collider.Active && collider.GetBox(out Vector3 min, out Vector3 max))
                     {
-                        list.AddRange(go.components.OfType<Collider>().Where(c => c.enabled));
+                        boxes.Add((collider, min, max));
                     }
                 }
             }
-            return list;
+            return boxes;
+        }
+
+        internal static void Sync()
+        {
+            boxes = null;
         }
 
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance)
@@ -229,9 +240,9 @@ namespace UnityEngine
             Vector3 dir = direction.normalized;
             float best = maxDistance;
             bool found = false;
-            foreach (var collider in ActiveColliders())
+            foreach (var (collider, min, max) in Boxes())
             {
-                if ((layerMask & (1 << collider.gameObject.layer)) == 0 || !collider.GetBox(out Vector3 min, out Vector3 max))
+                if ((layerMask & (1 << collider.gameObject.layer)) == 0)
                 {
                     continue;
                 }
@@ -279,7 +290,7 @@ namespace UnityEngine
         {
             AxisAlignedHalf(orientation, halfExtents, out Vector3 extent);
             Vector3 qMin = center - extent, qMax = center + extent;
-            return ActiveColliders().Where(c => c.GetBox(out Vector3 min, out Vector3 max) && Overlap(qMin, qMax, min, max)).ToArray();
+            return Boxes().Where(box => Overlap(qMin, qMax, box.min, box.max)).Select(box => box.collider).ToArray();
         }
 
         static float Component(Vector3 v, int axis)
@@ -305,34 +316,22 @@ namespace UnityEngine
         /// <summary>One fixed step: bodies move, then trigger messages for the pairs that touch.</summary>
         internal static void Step(float dt)
         {
-            foreach (var root in EngineLoop.roots.ToList())
+            foreach (var body in EngineLoop.Bodies())
             {
-                foreach (var go in root.SelfAndDescendants())
+                if (!body.destroyed && body.gameObject.activeInHierarchy)
                 {
-                    if (go.activeInHierarchy)
-                    {
-                        foreach (var body in go.components.OfType<Rigidbody>())
-                        {
-                            body.Step(dt);
-                        }
-                    }
+                    body.Step(dt);
                 }
             }
-            var boxes = new List<(Collider collider, Vector3 min, Vector3 max, Rigidbody body)>();
-            foreach (var collider in ActiveColliders())
-            {
-                if (collider.GetBox(out Vector3 min, out Vector3 max))
-                {
-                    boxes.Add((collider, min, max, collider.attachedRigidbody));
-                }
-            }
+            Sync();
+            var all = Boxes().Select(box => (box.collider, box.min, box.max, body: box.collider.attachedRigidbody)).ToList();
             var now = new HashSet<(Collider, Collider)>();
-            for (int i = 0; i < boxes.Count; i++)
+            for (int i = 0; i < all.Count; i++)
             {
-                for (int j = i + 1; j < boxes.Count; j++)
+                for (int j = i + 1; j < all.Count; j++)
                 {
-                    var a = boxes[i];
-                    var b = boxes[j];
+                    var a = all[i];
+                    var b = all[j];
                     if ((a.collider.isTrigger || b.collider.isTrigger) && (a.body != null || b.body != null)
                         && a.body != b.body && Overlap(a.min, a.max, b.min, b.max))
                     {
@@ -389,6 +388,7 @@ namespace UnityEngine
         internal static void Reset()
         {
             touching.Clear();
+            boxes = null;
         }
     }
 }

@@ -24,6 +24,7 @@ namespace UnityEngine
             Vector3 worldPosition = position;
             Quaternion worldRotation = rotation;
             DetachFromParent();
+            EngineLoop.SceneChanged();
             parentTransform = newParent;
             if (newParent != null)
             {

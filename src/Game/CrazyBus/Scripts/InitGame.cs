@@ -246,6 +246,7 @@ namespace Game.CrazyBus.Scripts
             }
             shopList.Clear();
             hasPoint.Clear();
+            FairyGUI.Timers.inst.Remove(GetPeople);
             AudioManager.instance.stopCop();
             peopleCount = 0;
             // myCar is destroyed but not nulled; the Update null check relies on Unity's
@@ -280,6 +281,7 @@ namespace Game.CrazyBus.Scripts
         void gameOver(object _data = null)
         {
             isBeginGame = false;
+            FairyGUI.Timers.inst.Remove(GetPeople);
             if (UserManager.GetInstance().getNewGuide() != 1)
             {
                 // Sort order is most passengers first; on a tie the larger id comes first. The

@@ -88,12 +88,12 @@ namespace Game.CrazyBus.Scripts.UI
         {
             arrow.RemoveFromParent();
             arrow.Dispose();
+            this.dispose();
         }
 
 
         /// <summary>
-        /// Unlike RemoveSelf this also drops the arrow from the corner stacks and stops the
-        /// per-frame update.
+        /// Unlike RemoveSelf this also drops the arrow from the corner stacks.
         /// </summary>
         public void hide()
         {
