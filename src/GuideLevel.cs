@@ -254,6 +254,7 @@ public class GuideLevel : BaseSprite {
 		cop.GetComponent<Rigidbody> ().isKinematic = true;
 		cop.GetComponent<CarAI> ().isCop = true;
 		copArrow = new ObjArrow (cop, UIManager.GetInstance().getFight().mainView, 1, "警车");
+		UIManager.GetInstance ().getFight ().carList.Add (copArrow);
 
 		oriCameraPos = cameraParent.transform.position;
 		Vector3 tmp = new Vector3 (cop.transform.position.x - 0.54f, cameraParent.transform.position.y, cop.transform.position.z + 3.0825f);
@@ -366,6 +367,7 @@ public class GuideLevel : BaseSprite {
 		if (step == 3) {
 			onNextGuide4 ();
 		} else if (step == 9) {
+			Timers.inst.Remove (GetPeople);
 			onNextGuide10 ();
 		}
 	}
