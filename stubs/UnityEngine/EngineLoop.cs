@@ -19,7 +19,7 @@ namespace UnityEngine
 
         public static bool QuitRequested { get; internal set; }
 
-        static int changes;
+        internal static int changes;
         static int listedChanges = -1;
         static List<GameObject> objects;
         static List<MonoBehaviour> behaviours;

@@ -202,15 +202,17 @@ namespace UnityEngine
         }
 
         static List<(Collider collider, Vector3 min, Vector3 max)> boxes;
+        static int boxesChanges;
 
         /// <summary>
-        /// The active colliders' boxes, taken once and kept until the next Sync: as in the engine,
-        /// queries see the physics scene as the last step or sync left it.
+        /// The active colliders' boxes, taken once and kept until the next Sync or change to the
+        /// scene: as in the engine, queries see the physics scene as the last step or sync left it.
         /// </summary>
         static List<(Collider collider, Vector3 min, Vector3 max)> Boxes()
         {
-            if (boxes == null)
+            if (boxes == null || boxesChanges != EngineLoop.changes)
             {
+                boxesChanges = EngineLoop.changes;
                 boxes = new List<(Collider, Vector3, Vector3)>();
                 foreach (var collider in EngineLoop.Colliders())
                 {
