@@ -196,11 +196,6 @@ namespace FairyGUI
 
         public GComponent parent { get; internal set; }
 
-        public int pageCount
-        {
-            get { return _pageNames.Count; }
-        }
-
         public int selectedIndex
         {
             get { return _selectedIndex; }
@@ -216,11 +211,6 @@ namespace FairyGUI
                     Apply();
                 }
             }
-        }
-
-        public string selectedPage
-        {
-            get { return _selectedIndex >= 0 ? _pageNames[_selectedIndex] : null; }
         }
 
         internal void Apply()

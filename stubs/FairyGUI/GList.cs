@@ -127,15 +127,6 @@ namespace FairyGUI
             return size > 0 ? Math.Min((int)(pos / size), _numItems - 1) : 0;
         }
 
-        public int ChildIndexToItemIndex(int index)
-        {
-            if (!_virtual || _numItems == 0)
-            {
-                return index;
-            }
-            return (_firstIndex + index) % _numItems;
-        }
-
         public int ItemIndexToChildIndex(int index)
         {
             if (!_virtual || _numItems == 0)

@@ -25,11 +25,6 @@ namespace FairyGUI
     {
         public float x;
         public float y;
-
-        public Vector2 vec2
-        {
-            get { return new Vector2(x, y); }
-        }
     }
 
     public static class GTween

@@ -36,16 +36,6 @@ namespace UnityEngine
             get { return new Color(0f, 0f, 0f, 1f); }
         }
 
-        public static Color red
-        {
-            get { return new Color(1f, 0f, 0f, 1f); }
-        }
-
-        public static Color green
-        {
-            get { return new Color(0f, 1f, 0f, 1f); }
-        }
-
         public static Color cyan
         {
             get { return new Color(0f, 1f, 1f, 1f); }
@@ -55,11 +45,6 @@ namespace UnityEngine
         public static Color yellow
         {
             get { return new Color(1f, 0.921568632f, 0.0156862754f, 1f); }
-        }
-
-        public static Color clear
-        {
-            get { return new Color(0f, 0f, 0f, 0f); }
         }
 
         public override string ToString()

@@ -5,7 +5,6 @@ namespace UnityEngine
 {
     public static class Mathf
     {
-        public const float PI = MathF.PI;
         public const float Deg2Rad = MathF.PI / 180f;
         public const float Rad2Deg = 180f / MathF.PI;
         public static readonly float Epsilon = float.Epsilon;
@@ -15,17 +14,7 @@ namespace UnityEngine
             return MathF.Abs(f);
         }
 
-        public static int Abs(int value)
-        {
-            return Math.Abs(value);
-        }
-
         public static float Min(float a, float b)
-        {
-            return a < b ? a : b;
-        }
-
-        public static int Min(int a, int b)
         {
             return a < b ? a : b;
         }
@@ -35,35 +24,9 @@ namespace UnityEngine
             return a > b ? a : b;
         }
 
-        public static int Max(int a, int b)
-        {
-            return a > b ? a : b;
-        }
-
         public static float Clamp(float value, float min, float max)
         {
-            if (value < min)
-            {
-                return min;
-            }
-            if (value > max)
-            {
-                return max;
-            }
-            return value;
-        }
-
-        public static int Clamp(int value, int min, int max)
-        {
-            if (value < min)
-            {
-                return min;
-            }
-            if (value > max)
-            {
-                return max;
-            }
-            return value;
+            return value < min ? min : value > max ? max : value;
         }
 
         public static float Clamp01(float value)
@@ -84,69 +47,12 @@ namespace UnityEngine
             {
                 return target;
             }
-            return current + Sign(target - current) * maxDelta;
+            return current + MathF.Sign(target - current) * maxDelta;
         }
 
         public static float Atan2(float y, float x)
         {
             return MathF.Atan2(y, x);
-        }
-
-        public static float Sin(float f)
-        {
-            return MathF.Sin(f);
-        }
-
-        public static float Cos(float f)
-        {
-            return MathF.Cos(f);
-        }
-
-        public static float Sqrt(float f)
-        {
-            return MathF.Sqrt(f);
-        }
-
-        public static float Acos(float f)
-        {
-            return MathF.Acos(f);
-        }
-
-        // Unity: 1 for zero and positive numbers, -1 for negative ones.
-        public static float Sign(float f)
-        {
-            return f >= 0f ? 1f : -1f;
-        }
-
-        public static float Floor(float f)
-        {
-            return MathF.Floor(f);
-        }
-
-        public static int FloorToInt(float f)
-        {
-            return (int)MathF.Floor(f);
-        }
-
-        // Unity rounds halves to the even neighbour (Math.Round's default).
-        public static float Round(float f)
-        {
-            return MathF.Round(f);
-        }
-
-        public static int RoundToInt(float f)
-        {
-            return (int)MathF.Round(f);
-        }
-
-        public static int CeilToInt(float f)
-        {
-            return (int)MathF.Ceiling(f);
-        }
-
-        public static bool Approximately(float a, float b)
-        {
-            return MathF.Abs(b - a) < MathF.Max(1e-6f * MathF.Max(MathF.Abs(a), MathF.Abs(b)), Epsilon * 8f);
         }
     }
 }
