@@ -22,14 +22,19 @@ namespace CrazyBus.Tests
         {
             GameRun.StartRound();
             InitGame.fightBuff = buff;
-            GameObject attacker = playerRams ? GameRun.Me : GameRun.Rivals[0];
-            GameObject victim = playerRams ? GameRun.Rivals[0] : GameRun.Me;
+            // A rival out of the lead, whose exhaust shows no boost until it rams.
+            GameObject rival = GameRun.Rivals.First(bus => bus.GetComponent<CarController>().rank != 0);
+            GameObject attacker = playerRams ? GameRun.Me : rival;
+            GameObject victim = playerRams ? rival : GameRun.Me;
             attacker.GetComponent<CarController>().setCopTarget(chasedByPolice);
             victim.GetComponent<CarController>().ChangeSkinModel(victimSize);
             victim.GetComponent<PeopleNum>().num = 100;
             GameRun.Place(attacker, Vector3.zero, 2);
             GameRun.Place(victim, new Vector3(0, 0, 0.55f));
+            GameObject boost = attacker.transform.Find("Small/weiqi/shengjiyan").gameObject;
+            Assert.False(boost.activeSelf);
             GameRun.Run("wait 0.02");
+            Assert.True(boost.activeSelf);
             Assert.Equal(moved, GameRun.Passengers(attacker));
             Assert.Equal(100 - moved, GameRun.Passengers(victim));
             Assert.Equal(knock, victim.GetComponent<Rigidbody>().velocity.magnitude, 3);
