@@ -128,13 +128,11 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public float volume = 1f;
-        public bool isPlaying;
         public bool isPaused;
         public readonly List<AudioClip> played = new List<AudioClip>();
 
         public void Play()
         {
-            isPlaying = clip != null;
             isPaused = false;
             if (clip != null)
             {

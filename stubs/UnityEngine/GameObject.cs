@@ -20,10 +20,6 @@ namespace UnityEngine
         {
         }
 
-        public GameObject() : this("New Game Object", true)
-        {
-        }
-
         internal GameObject(string name, bool enterScene)
         {
             this.name = name;
