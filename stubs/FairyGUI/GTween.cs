@@ -53,7 +53,6 @@ namespace FairyGUI
         private float _duration;
         private float _elapsed;
         private EaseType _ease = EaseType.QuadOut;
-        private GTweenCallback _onUpdate;
         private GTweenCallback1 _onUpdate1;
         private GTweenCallback _onComplete;
         private GTweenCallback1 _onComplete1;
@@ -99,12 +98,6 @@ namespace FairyGUI
         public GTweener SetUserData(object value)
         {
             userData = value;
-            return this;
-        }
-
-        public GTweener OnUpdate(GTweenCallback callback)
-        {
-            _onUpdate = callback;
             return this;
         }
 
@@ -175,10 +168,6 @@ namespace FairyGUI
             if (_onUpdate1 != null)
             {
                 _onUpdate1(this);
-            }
-            if (_onUpdate != null)
-            {
-                _onUpdate();
             }
             if (ended)
             {
