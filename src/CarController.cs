@@ -147,7 +147,7 @@ using UnityEngine;
       {
         carAI = GetComponent<CarAI>();
       }
-      if (carAI.enabled)
+      if (carAI && carAI.enabled)
       {
         b_AutoAcceleration = true;
       }
@@ -883,9 +883,12 @@ using UnityEngine;
 
     private void UpdateMousePosition()
     {
-      bool mouseDown = Input.GetMouseButtonDown(0);
+      // Press and release are told from the held state, as a frame with no physics step misses
+      // the one-frame down and up events.
       bool mouseHeld = Input.GetMouseButton(0);
-      bool mouseUp = Input.GetMouseButtonUp(0);
+      bool mouseDown = mouseHeld && !wasMouseHeld;
+      bool mouseUp = !mouseHeld && wasMouseHeld;
+      wasMouseHeld = mouseHeld;
 
       if (mouseDown)
       {
@@ -904,6 +907,7 @@ using UnityEngine;
     }
 
 	private Vector3 prevPos = Vector3.zero;
+    private bool wasMouseHeld;
     private Vector3 currentPos = Vector3.zero;
     private Vector3 direction = Vector3.zero;
 

@@ -6,8 +6,12 @@ public class Effect : MonoBehaviour {
 	// Use this for initialization
 	void Start () 
 	{
-		// A looping emitter makes the length -1, which is passed to Timers as the delay.
-		Timers.inst.Add(ParticleSystemLength(transform),1,disposeSelf);
+		// A looping emitter makes the length -1: such an effect plays on and is not destroyed here.
+		float length = ParticleSystemLength(transform);
+		if (length >= 0)
+		{
+			Timers.inst.Add(length,1,disposeSelf);
+		}
 	}
 
 	void disposeSelf(object param){			

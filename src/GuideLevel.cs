@@ -60,6 +60,8 @@ public class GuideLevel : BaseSprite {
 		EventManager.GetInstance.RemoveEventListener ("onReplay", disposeAll);
 		EventManager.GetInstance.RemoveEventListener ("onBackHome", disposeAll);
 		EventManager.GetInstance.RemoveEventListener ("GameOver",gameOver);
+		Timers.inst.Remove (Update);
+		Timers.inst.Remove (GetPeople);
 
 		dispose ();
 

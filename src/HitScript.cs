@@ -146,7 +146,7 @@ public class HitScript : MonoBehaviour
 						eff.AddComponent<Effect> ();
 					}
 					
-				} else if (gameObject.tag != "Cop" && !carcontroller.isProtect && !hitCarcontroller.isProtect) {
+				} else if (this.gameObject.transform.parent.gameObject.tag != "Cop" && gameObject.tag != "Cop" && !carcontroller.isProtect && !hitCarcontroller.isProtect) {
 
 					// Knockback is scaled down when a smaller car hits a bigger one: Small into
 					// Mid 0.2, Small into Big 0.1, Mid into Big 0.2. Otherwise it is 1.

@@ -61,12 +61,12 @@ namespace CrazyBus.Tests
             var mover = Add<Rigidbody>("mover", new Vector3(0, 1, 0)).gameObject.AddComponent<MoveScript>();
             mover.GetComponent<Rigidbody>().mass = 100;
             var stranded = Add<Rigidbody>("stranded", new Vector3(100, 1, 0)).gameObject.AddComponent<MoveScript>();
-            // The touch comes on a frame with a physics step, where the script's FixedUpdate sees it.
-            GameRun.Run("wait 0.02", "press 375 600", "move 300 600", "wait 0.3");
+            // The press (frame 1) and the release (frame 25) come on frames with no physics step.
+            GameRun.Run("press 375 600", "wait 0.02", "move 300 600", "wait 0.3");
             Vector3 velocity = mover.GetComponent<Rigidbody>().velocity;
             Assert.True(mover.transform.forward.x < -0.05f && velocity.x < 0 && velocity.magnitude > 5, "velocity " + velocity);
             Assert.Equal(0, stranded.GetComponent<Rigidbody>().velocity.magnitude, 3);
-            GameRun.Run("release", "wait 0.1");
+            GameRun.Run("wait 0.05", "release", "wait 0.1");
             Assert.True(mover.GetComponent<Rigidbody>().velocity.magnitude < velocity.magnitude);
         }
 
@@ -126,7 +126,7 @@ namespace CrazyBus.Tests
         }
 
         [Fact]
-        public void EffectDestroysItsObjectAfterItsLongestParticleOrAtOnceWhenOneLoops()
+        public void EffectDestroysItsObjectAfterItsLongestParticleButNotWhenOneLoops()
         {
             GameRun.Reset();
             var effect = new GameObject("effect");
@@ -148,8 +148,8 @@ namespace CrazyBus.Tests
             var looping = new GameObject("looping");
             looping.AddComponent<ParticleSystem>().loop = true;
             looping.AddComponent<Effect>();
-            GameRun.Run("wait 0.1");
-            Assert.False(looping);
+            GameRun.Run("wait 3");
+            Assert.True(looping);
         }
 
         [Fact]
@@ -199,6 +199,17 @@ namespace CrazyBus.Tests
             Assert.True(car.BodyCollider.activeSelf && car.Capsule_Front.activeSelf && car.Grp_BodyPlusBlobShadow.activeSelf && car.RayCastWheels[0].activeSelf);
             Assert.True(car.ColliderCarOnBack.GetComponent<BoxCollider>().enabled);
             Assert.False(car.rb.isKinematic);
+        }
+
+        [Fact]
+        public void ACarWithoutAnAIStartsAndShowsItsExhaustBoost()
+        {
+            GameRun.Reset();
+            var car = (GameObject)Object.Instantiate(Resources.Load("Prefab/Car5"));
+            Object.DestroyImmediate(car.GetComponent<CarAI>());
+            GameRun.Run("wait 0.1");
+            car.GetComponent<CarController>().AddSpeed();
+            Assert.True(car.transform.Find("Small/weiqi/shengjiyan").gameObject.activeSelf);
         }
 
         [Fact]

@@ -98,13 +98,13 @@ namespace Game.CrazyBus.Scripts
         void OnCompleteSmall()
         {
             // Skips the swap if rotation stopped mid-tween, so a reset keeps the small model
-            // shown.
+            // shown; the size always bounces back.
             if (rotate)
             {
                 big.gameObject.SetActive(false);
                 small.gameObject.SetActive(true);
-                root.DOScale(new Vector3(28, 28, 28), 0.5f).SetEase(Ease.OutBounce);
             }
+            root.DOScale(new Vector3(28, 28, 28), 0.5f).SetEase(Ease.OutBounce);
         }
         public void changeMidCar()
         {
@@ -120,8 +120,8 @@ namespace Game.CrazyBus.Scripts
             {
                 small.gameObject.SetActive(false);
                 mid.gameObject.SetActive(true);
-                root.DOScale(new Vector3(28, 28, 28), 0.5f).SetEase(Ease.OutBounce);
             }
+            root.DOScale(new Vector3(28, 28, 28), 0.5f).SetEase(Ease.OutBounce);
         }
         public void changeBigCar()
         {
@@ -137,8 +137,8 @@ namespace Game.CrazyBus.Scripts
             {
                 mid.gameObject.SetActive(false);
                 big.gameObject.SetActive(true);
-                root.DOScale(new Vector3(28, 28, 28), 0.5f).SetEase(Ease.OutBounce);
             }
+            root.DOScale(new Vector3(28, 28, 28), 0.5f).SetEase(Ease.OutBounce);
         }
     }
 }

@@ -16,9 +16,8 @@ namespace Game.CrazyBus.Scripts{
 		void Update () {
 			if (player != null) {
 				Vector3 target = player.transform.position - this.transform.position;
-				// Turn rate scales with |x + z| of the offset, so a target whose x and z cancel
-				// gets no turning at all.
-				this.transform.rotation = Quaternion.RotateTowards (this.transform.rotation, Quaternion.LookRotation (target), Mathf.Abs (target.x + target.z) * RoatateValue * Time.deltaTime); 
+				// Turn rate scales with |x| + |z| of the offset.
+				this.transform.rotation = Quaternion.RotateTowards (this.transform.rotation, Quaternion.LookRotation (target), (Mathf.Abs (target.x) + Mathf.Abs (target.z)) * RoatateValue * Time.deltaTime); 
 				// Moves a fixed 0.4 units per frame in local forward, so speed depends on frame
 				// rate.
 				this.transform.Translate (Vector3.forward * Speed);

@@ -103,6 +103,8 @@ namespace Game.CrazyBus.Scripts
 
             EventManager.GetInstance.AddEventListener("dj_mfzs_ready_fail", djFail);
             EventManager.GetInstance.AddEventListener("dj_mfzs_ready_success", djSuccess);
+            shadow.SetActive(true);
+            shadow.GetComponent<ShadowProjector>().setCamera(shouye.transform.Find("Camera").gameObject);
             // A replay flagged before a scene load starts the game at once, and the flag is
             // cleared so it runs once.
             if (IsReplay)
@@ -111,8 +113,6 @@ namespace Game.CrazyBus.Scripts
                 IsReplay = false;
             }
 
-            shadow.SetActive(true);
-            shadow.GetComponent<ShadowProjector>().setCamera(shouye.transform.Find("Camera").gameObject);
             UserManager.GetInstance().setTotalLogin();
         }
 
@@ -247,6 +247,8 @@ namespace Game.CrazyBus.Scripts
             shopList.Clear();
             hasPoint.Clear();
             FairyGUI.Timers.inst.Remove(GetPeople);
+            FairyGUI.Timers.inst.Remove(initShop);
+            FairyGUI.Timers.inst.Remove(freshCopCd);
             AudioManager.instance.stopCop();
             peopleCount = 0;
             // myCar is destroyed but not nulled; the Update null check relies on Unity's
@@ -772,9 +774,11 @@ namespace Game.CrazyBus.Scripts
                                     {
                                         dis = currdis;
                                         near = shopList[j];
-                                        // TargetCar only grows here, so a car can be added to the
-                                        // same stop on many frames.
-                                        shopList[j].GetComponent<Shop>().TargetCar.Add(AiCarList[i]);
+                                        // A car is listed once on each stop it has headed for.
+                                        if (!shopList[j].GetComponent<Shop>().TargetCar.Contains(AiCarList[i]))
+                                        {
+                                            shopList[j].GetComponent<Shop>().TargetCar.Add(AiCarList[i]);
+                                        }
                                         AiCarList[i].GetComponent<CarAI>().ChangeTarget(near);
                                     }
                                 }

@@ -117,7 +117,7 @@ public class MoveScript:MonoBehaviour
         // Squaring while keeping the sign softens small drags: 0.5 becomes 0.25 and -0.5 becomes
         // -0.25.
         targetDir.x = Mathf.Abs(targetDir.x)* targetDir.x;
-        targetDir.y = Mathf.Abs(targetDir.y)* targetDir.y;
+        targetDir.z = Mathf.Abs(targetDir.z)* targetDir.z;
 
         if (targetDir.magnitude > 0)
         {
@@ -175,9 +175,11 @@ public class MoveScript:MonoBehaviour
 
     private void UpdateMousePosition()
     {
-        bool mouseDown = Input.GetMouseButtonDown(0);
+        // Press and release are told from the held state, as a frame with no physics step
+        // misses the one-frame down and up events.
         bool mousePressed = Input.GetMouseButton(0);
-        bool mouseUp = Input.GetMouseButtonUp(0);
+        bool mouseDown = mousePressed && !isPress;
+        bool mouseUp = !mousePressed && isPress;
 
         if (mouseDown)
         {
