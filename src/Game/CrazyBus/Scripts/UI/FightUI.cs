@@ -703,6 +703,7 @@ namespace Game.CrazyBus.Scripts.UI
             foreach(KeyValuePair<GameObject,ObjArrow> kv  in copDic)
             {
                 kv.Value.hide(); 
+                carList.Remove(kv.Value);
             }
             
 

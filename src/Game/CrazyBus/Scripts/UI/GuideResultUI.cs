@@ -18,7 +18,7 @@ namespace Game.CrazyBus.Scripts.UI
         private UnityEngine.GameObject mycar;//玩家的car
         private int count;
         string[] title = { "新手上路", "操作娴熟", "技术精湛", "老司机", "究极路霸" };
-        float[] exps = { 50, 120, 500, 1200 };
+        float[] exps = { 50, 120, 500, 1200, 9999 };
         float currentExp;
         int currentLevel = 1;
         int playNum;
@@ -57,8 +57,8 @@ namespace Game.CrazyBus.Scripts.UI
             {
                 mainView.GetChild("count").asCom.GetController("c1").selectedIndex = 3;
             }
-            // exps holds thresholds for levels 0-3 only. Level 4 shows a fixed 0/9999 bar instead
-            // of reading it.
+            // exps holds thresholds for levels 0-3, and 9999 for level 4, which the result's own
+            // level-ups can reach. A saved level 4 shows a fixed 0/9999 bar instead of reading it.
             if (UserManager.GetInstance().getLevel() < 4)
             {
                 mainView.GetChild("bar").asProgress.value = (UserManager.GetInstance().getExp() / exps[UserManager.GetInstance().getLevel()]) * 100;
@@ -110,11 +110,19 @@ namespace Game.CrazyBus.Scripts.UI
         {
 
             // dispose runs before the event so the result view is gone before listeners act.
+            if (mScoreSequence != null)
+            {
+                mScoreSequence.Kill();
+            }
             dispose();
             EventManager.GetInstance.DispatchEvent("onReplay");
         }
         private void onBackHome(EventContext context)
         {
+            if (mScoreSequence != null)
+            {
+                mScoreSequence.Kill();
+            }
             dispose();
             EventManager.GetInstance.DispatchEvent("onBackHome");
         }
@@ -244,9 +252,9 @@ namespace Game.CrazyBus.Scripts.UI
 
             (tweener.target as GComponent).Dispose();
             playNum2++;
-            // playNum2 counts landed particles and is compared with the unrounded myScore / 10. A
-            // match plays guangtiao plus the fireworks, anything else plays guangtiao1.
-            if (playNum2 == myScore / 10)
+            // playNum2 counts landed particles and is compared with the whole part of myScore / 10.
+            // A match plays guangtiao plus the fireworks, anything else plays guangtiao1.
+            if (playNum2 == (int)(myScore / 10))
             {
 
                 UnityEngine.GameObject effect2 = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(UnityEngine.Resources.Load("Prefab/guangtiao"));
@@ -281,7 +289,7 @@ namespace Game.CrazyBus.Scripts.UI
 
             (tweener.target as GComponent).Dispose();
             playNum2++;
-            if (playNum2 == myScore / 10)
+            if (playNum2 == (int)(myScore / 10))
             {
 
                 UnityEngine.GameObject effect2 = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(UnityEngine.Resources.Load("Prefab/guangtiao"));
@@ -378,10 +386,10 @@ namespace Game.CrazyBus.Scripts.UI
         /// </summary>
         private void showEffect(object param)
         {
-            // For a positive score, the number counts up over myScore / 100 seconds, so 500 takes
-            // 5 s. Particles fire every 0.1 s: n - 1 from the repeating timer and the last one at
-            // 0.1 * n.
-            if ((float)(myScore / 10) > 0)
+            // For a score of 10 or more, the number counts up over myScore / 100 seconds, so 500
+            // takes 5 s. Particles fire every 0.1 s: n - 1 from the repeating timer and the last one
+            // at 0.1 * n.
+            if ((int)(myScore / 10) > 0)
             {
                 mScoreSequence = DOTween.Sequence();
                 mScoreSequence.Append(DOTween.To((value) =>
@@ -389,7 +397,7 @@ namespace Game.CrazyBus.Scripts.UI
                     var num = Math.Floor(value);
                     myItem.asCom.GetChild("num").text = num + "";
                 }, 0, myScore, myScore / 100));
-                if ((float)(myScore / 10) > 1)
+                if ((int)(myScore / 10) > 1)
                 {
                     Timers.inst.Add(0.1f, (int)(myScore / 10) - 1, playExpEffect);
                 }

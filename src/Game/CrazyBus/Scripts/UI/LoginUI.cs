@@ -168,18 +168,20 @@ namespace Game.CrazyBus.Scripts.UI
             UnityEngine.Debug.Log(mainView.GetChild("per2").text);
             UnityEngine.Debug.Log(mainView.GetChild("per3").text);
             ADManager.Instance.TJCustomEvent("home_start", "主页-开始游戏");
-            // Empty fields leave the current InitGame values in place.
-            if (mainView.GetChild("per1").text != string.Empty)
+            // Empty fields, and text that is not a whole number, leave the current InitGame values
+            // in place.
+            int per;
+            if (int.TryParse(mainView.GetChild("per1").text, out per))
             {
-                InitGame.per1 = int.Parse(mainView.GetChild("per1").text);
+                InitGame.per1 = per;
             }
-            if (mainView.GetChild("per2").text != string.Empty)
+            if (int.TryParse(mainView.GetChild("per2").text, out per))
             {
-                InitGame.per2 = int.Parse(mainView.GetChild("per2").text);
+                InitGame.per2 = per;
             }
-            if (mainView.GetChild("per3").text != string.Empty)
+            if (int.TryParse(mainView.GetChild("per3").text, out per))
             {
-                InitGame.per3 = int.Parse(mainView.GetChild("per3").text);
+                InitGame.per3 = per;
             }
             // Marks that the per values are set, so the next menu shows them.
             UserManager.GetInstance().isSet = 1;

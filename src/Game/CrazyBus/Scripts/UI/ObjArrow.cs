@@ -88,12 +88,13 @@ namespace Game.CrazyBus.Scripts.UI
         {
             arrow.RemoveFromParent();
             arrow.Dispose();
+            ObjArrowManager.GetInstance().RemoveItem(arrow);
             this.dispose();
         }
 
 
         /// <summary>
-        /// Unlike RemoveSelf this also drops the arrow from the corner stacks.
+        /// Like RemoveSelf, this also drops the arrow from the corner stacks.
         /// </summary>
         public void hide()
         {
@@ -119,6 +120,7 @@ namespace Game.CrazyBus.Scripts.UI
                 if (arrow.GetController("c1").selectedIndex == 1 && count <= 0)
                 {
                     this.arrow.RemoveFromParent();
+                    this.arrow.Dispose();
                     ObjArrowManager.GetInstance().RemoveItem(arrow);
                     this.dispose();
                     return;

@@ -92,6 +92,7 @@ namespace Game.CrazyBus.Scripts.UI
             {
                 if (!topLeftArr.Contains(com))
                 {
+                    RemoveItem(com);
                     topLeftArr.Add(com);
                 }
                 int index = topLeftArr.IndexOf(com) %3;
@@ -118,6 +119,7 @@ namespace Game.CrazyBus.Scripts.UI
                 {
                     if (!topRightArr.Contains(com))
                     {
+                        RemoveItem(com);
                         topRightArr.Add(com);
                     }
                     int index = topRightArr.IndexOf(com) % 3;
@@ -139,6 +141,7 @@ namespace Game.CrazyBus.Scripts.UI
                     {
                         if (!bottomLeftArr.Contains(com))
                         {
+                            RemoveItem(com);
                             bottomLeftArr.Add(com);
                         }
                         int index = bottomLeftArr.IndexOf(com) % 3;

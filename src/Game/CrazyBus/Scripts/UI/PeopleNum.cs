@@ -133,10 +133,6 @@ namespace Game.CrazyBus.Scripts.UI
             }
         }
 
-        /// <summary>
-        /// sayPlay2 schedules no resetSay, so after this emote isSay stays true and no later emote
-        /// can start.
-        /// </summary>
         public void sayWudi()
         {
             float random = UnityEngine.Random.Range(0, 1f);
@@ -169,6 +165,7 @@ namespace Game.CrazyBus.Scripts.UI
         {
             this.objArrow.arrow.GetChild("emoji").asCom.GetController("c1").selectedIndex = 3;
             this.objArrow.arrow.GetTransition("t3").Play();
+            Timers.inst.Add(5f, 1, resetSay);
         }
 
         private void sayPlay(object data)

@@ -23,10 +23,10 @@ namespace Game.CrazyBus.Scripts.UI
 		private string[] title= {"新手上路","操作娴熟","技术精湛","老司机","究极路霸"};
 
 		/// <summary>
-		/// Experience needed to leave levels 0 to 3. Level 4 has no entry, so any lookup with level
-		/// 4 or more throws, which is why the level-4 paths avoid this array.
+		/// Experience needed to leave levels 0 to 3, and 9999 for level 4, which the result's own
+		/// level-ups can reach.
 		/// </summary>
-		private float[] exps= { 50,120,500,1200 };
+		private float[] exps= { 50,120,500,1200,9999 };
 
 		private float currentExp;
 		private int currentLevel=1;
@@ -153,6 +153,10 @@ namespace Game.CrazyBus.Scripts.UI
 
         private void onReplay(EventContext context)
         {
+            if (mScoreSequence != null)
+            {
+                mScoreSequence.Kill();
+            }
             dispose();
             EventManager.GetInstance.DispatchEvent("onReplay", null);
         }
@@ -177,7 +181,6 @@ namespace Game.CrazyBus.Scripts.UI
 			Debug.Log ("*****************************");
 			currentLevel++;
 			mainView.GetChild ("bar").asProgress.value = 0;
-			// At level 4 or more, exps[currentLevel] is out of range.
 			mainView.GetChild ("bar").asProgress.TweenValue (currentExp / exps [currentLevel] * 100, 0.15f);
 			mainView.GetChild("level").text="Lv."+currentLevel+title[currentLevel];
 			mainView.GetChild ("exp").text=currentExp+"/"+exps[currentLevel];

@@ -40,7 +40,7 @@ namespace Game.CrazyBus.Scripts.UI
 		/// </summary>
 		private int[] counts={0,5,300,480,3,3};
 		private string[] has={"默认皮肤","玩5局游戏","一局内载客数达到300","一局内载客数达到480","获得第一名3次","登录3天"};
-		private string[] names={ "公交车","一道绿光", "小巴士", "小黄车", "金橙风暴", "红白绝配" };
+		private string[] names={ "公交车","小巴士","一道绿光", "小黄车", "金橙风暴", "红白绝配" };
 
         private void uiComplete(object _data)
 		{
@@ -119,11 +119,11 @@ namespace Game.CrazyBus.Scripts.UI
 			_list.ScrollToView(targetIndex);
 			Debug.Log (mainView.GetChild ("btn").asCom.GetController ("c1").selectedIndex);
 			// Button page 0 is the video unlock; page 1 means unlocked, so it equips the skin and
-			// closes.
+			// closes; page 2, locked with no video, does nothing.
 			if (mainView.GetChild ("btn").asCom.GetController ("c1").selectedIndex == 0) {
 				ADManager.Instance.TJCustomEvent ("skin"+(currentIndex+1)+"_video","皮肤界面-视频解锁");
 				ADManager.Instance.OpenAd ("skin");
-			} else {
+			} else if (mainView.GetChild ("btn").asCom.GetController ("c1").selectedIndex == 1) {
 				UserManager.GetInstance ().setCurrentSkin (currentIndex);
 
 				EventManager.GetInstance.DispatchEvent ("skinChange",null);
