@@ -1,5 +1,6 @@
 // The tutorial's job, through the example's scene and commands; the bus is set down in each stop
 // where a player would drive it there.
+using System.Collections.Generic;
 using Game.CrazyBus.Scripts.UI;
 using UnityEngine;
 using Xunit;
@@ -25,8 +26,12 @@ namespace CrazyBus.Tests
             Assert.True(Vector3.Distance(camera, GameRun.Find("map/Camera").transform.position) < 0.01f);
             Assert.Equal(1, Time.timeScale);
 
+            // The stop's arrow stands in a corner slot until the emptied stop is removed.
+            FairyGUI.GComponent arrow = stop.GetComponent<PeopleNum>().objArrow.arrow;
+            Assert.Contains(arrow, ObjArrowManager.GetInstance().topLeftArr);
             GameRun.Place(GameRun.Me, stop.transform.position);
             GameRun.Run("wait 5.5");
+            Assert.DoesNotContain(arrow, ObjArrowManager.GetInstance().topLeftArr);
             Assert.Equal(100, GameRun.Passengers(GameRun.Me));
             GameObject second = GameObject.FindWithTag("Shop");
             Assert.NotEqual(stop.transform.position, second.transform.position);
@@ -58,12 +63,31 @@ namespace CrazyBus.Tests
             string result = GameRun.Run("click NewGuide", "wait 15", "screen");
             Assert.Contains("nameTf \"勤劳的司机\"\n        num \"" + mine + "\"", result);
             Assert.Contains("nameTf \"IP,IQ,IC卡,通通告诉我密码\"", result);
+            Assert.Contains("effect shows 2jisuanhua(Clone)", result);
             Assert.Equal((mine / 10).ToString(), GameRun.Pref("exp"));
             Assert.Null(GameRun.Pref("isNewGuide"));
             string home = GameRun.Run("click backHome", "wait 1", "screen");
             Assert.Equal("0", GameRun.Pref("isNewGuide"));
             Assert.DoesNotContain("NewGuide", home);
             Assert.Contains("FightGiftUI", GameRun.Run("click playBtn", "wait 0.5", "screen"));
+        }
+
+        [Theory]
+        [InlineData(0, 0, 15, "Lv.0新手上路", "1/50")]
+        [InlineData(3, 1199, 20, "Lv.4究极路霸", "1/9999")]
+        public void TheTutorialsResultSendsOneOrbAPointOfExpAndLevelsUpPastTheLastLevel(int level, int saved, int score, string shown, string exp)
+        {
+            // A round ended early, with no passengers, stands in for the tutorial's.
+            GameRun.StartRound("levels\t" + level, "exp\t" + saved);
+            GameRun.Run("wait 3.1");
+            GameRun.Fight.count = 2;
+            GameRun.Run("wait 3");
+            GameRun.Me.GetComponent<PeopleNum>().num = score;
+            UIManager.GetInstance().showGuideResult(new List<GameObject>(GameRun.Rivals) { GameRun.Me }, GameRun.Me);
+            string result = GameRun.Run("wait 8", "screen");
+            Assert.Contains("level \"" + shown + "\"", result);
+            Assert.Contains("exp \"" + exp + "\"", result);
+            Assert.Contains("num \"" + score + "\"", result);
         }
     }
 }

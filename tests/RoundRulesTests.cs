@@ -66,6 +66,30 @@ namespace CrazyBus.Tests
         }
 
         [Fact]
+        public void APoliceCarLeavesAProtectedBusAloneAndItsRestEndsWithTheRound()
+        {
+            GameRun.StartRound();
+            GameRun.Run("wait 3.1");
+            GameObject cop = GameObject.FindGameObjectsWithTag("Cop")[0];
+            cop.GetComponent<CarAI>().ChangeTarget(GameRun.Me);
+            GameRun.Me.GetComponent<PeopleNum>().num = 100;
+            GameRun.Me.GetComponent<CarController>().isCopProtect = true;
+            GameRun.Me.GetComponent<CarController>().isProtect = false;
+            GameRun.Place(GameRun.Me, new Vector3(-2, 0, -5));
+            GameRun.Place(cop, new Vector3(-2, 0, -5.55f), 2);
+            GameRun.Run("wait 0.02");
+            Assert.Equal(100, GameRun.Passengers(GameRun.Me));
+            Assert.Equal(0, GameRun.Me.GetComponent<Rigidbody>().velocity.magnitude, 3);
+
+            // Caught, then home while both police cars rest.
+            GameRun.Me.GetComponent<CarController>().isCopProtect = false;
+            GameRun.Place(cop, new Vector3(-2, 0, -5.55f), 2);
+            GameRun.Run("wait 1.6");
+            Assert.True(cop.GetComponent<CarController>().isCd);
+            Assert.Contains("LoginUI", GameRun.Run("click pauseBtn", "click homeBtn", "wait 5", "screen"));
+        }
+
+        [Fact]
         public void AnEmptiedStopComesBackAtAFreePointExceptInTheLastMinute()
         {
             GameRun.StartRound();
@@ -124,6 +148,20 @@ namespace CrazyBus.Tests
             GameRun.Run("wait 0.2");
             Assert.Contains(GameObject.FindGameObjectsWithTag("Point"), point => point.transform.position == GameRun.Me.transform.position);
             Assert.Equal(Vector3.up, GameRun.Me.transform.up);
+        }
+
+        [Fact]
+        public void AnEmoteOfTheLeadDoesNotBlockTheNextOne()
+        {
+            GameRun.StartRound();
+            GameRun.Fight.count = 60;
+            GameRun.Me.GetComponent<PeopleNum>().num = 1000;
+            Controller emoji = GameRun.Me.GetComponent<PeopleNum>().objArrow.arrow.GetChild("emoji").asCom.GetController("c1");
+            GameRun.Run("wait 1.5");
+            Assert.Equal(3, emoji.selectedIndex);
+            GameRun.Me.GetComponent<PeopleNum>().num = 0;
+            GameRun.Run("wait 7");
+            Assert.Equal(4, emoji.selectedIndex);
         }
 
         [Fact]

@@ -32,6 +32,11 @@ namespace CrazyBus.Tests
             screen = GameRun.Run("click playBtn", "wait 0.1", "screen");
             Assert.Contains("FightUI", screen);
             Assert.DoesNotContain("FightGiftUI", screen);
+
+            GameRun.Start("isNewGuide\t0");
+            screen = GameRun.Run("type per1 abc", "type per2 99999999999", "click playBtn", "wait 0.1", "screen");
+            Assert.Contains("FightGiftUI", screen);
+            Assert.Equal(new[] { 10f, 15f }, new[] { InitGame.per1, InitGame.per2 });
         }
 
         [Fact]
@@ -73,6 +78,7 @@ namespace CrazyBus.Tests
             float waiting = GameRun.Passengers(stop);
             GameRun.Me.transform.position = stop.transform.position;
             GameRun.Run("wait 0.5");
+            Assert.All(stops, s => Assert.Equal(s.GetComponent<Shop>().TargetCar.Distinct().Count(), s.GetComponent<Shop>().TargetCar.Count));
             Assert.InRange(GameRun.Passengers(GameRun.Me), 5, 10);
             Assert.True(waiting - GameRun.Passengers(stop) >= GameRun.Passengers(GameRun.Me));
 
@@ -111,6 +117,20 @@ namespace CrazyBus.Tests
             Assert.True(GameRun.Me.transform.forward.x > 0.5f && GameRun.Me.transform.forward.z < 0);
             GameRun.Run("release", "wait 1");
             Assert.True(GameRun.Me.GetComponent<Rigidbody>().velocity.magnitude < 0.05f);
+
+            // One frame in six has no physics step: a press or a release on it still counts.
+            var car = GameRun.Me.GetComponent<CarController>();
+            while ((int)System.Math.Round(Time.time * 60) % 6 != 0)
+            {
+                GameRun.Run("wait 0.0167");
+            }
+            Vector3 steer = car.Direction;
+            GameRun.Run("press 600 200", "wait 0.5");
+            Assert.Equal(steer, car.Direction);
+            GameRun.Run("wait 0.0667", "move 300 650");
+            steer = car.Direction;
+            GameRun.Run("release", "wait 0.5");
+            Assert.Equal(steer, car.Direction);
         }
 
         [Fact]
@@ -157,6 +177,17 @@ namespace CrazyBus.Tests
             Assert.Null(GameRun.Me);
             Assert.Contains("expTxt \"95/120\"", home);
             Assert.Contains("icon [c1=1]", home);
+
+            // Past the last level the result's own level-ups go on to level 4, and its end still comes.
+            GameRun.StartRound("levels\t3", "exp\t1199");
+            GameRun.Run("wait 3.1");
+            GameRun.Fight.count = 2;
+            GameRun.Me.GetComponent<PeopleNum>().num = 100;
+            string last = GameRun.Run("wait 10", "screen");
+            Assert.Contains("level \"Lv.4究极路霸\"", last);
+            Assert.Contains("/9999\"", last);
+            Assert.Contains("backHome", last);
+            Assert.Equal(((int)GameRun.Passengers(GameRun.Me)).ToString(), GameRun.Pref("point"));
         }
     }
 }
