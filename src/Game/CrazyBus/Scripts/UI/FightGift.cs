@@ -38,30 +38,30 @@ namespace Game.CrazyBus.Scripts.UI
             EventManager.GetInstance.AddEventListener("dj_mfzs_video_success", new Event_CallBack(djUseSuccess));
 
             //特效
-            GameObject _770 = ResLoadManager.getRes("Prefab/mianfei");
-            _770.transform.localScale = new Vector3(100, 100, 100);
-            mainView.GetChild("effect").asGraph.SetNativeObject(new GoWrapper(_770));
+            GameObject freeEffect = ResLoadManager.getRes("Prefab/mianfei");
+            freeEffect.transform.localScale = new Vector3(100, 100, 100);
+            mainView.GetChild("effect").asGraph.SetNativeObject(new GoWrapper(freeEffect));
 
-            GameObject _771 = ResLoadManager.getRes("Prefab/languang");
-            _771.transform.localScale = new Vector3(140, 140, 140);
-            mainView.GetChild("title").asCom.GetChild("effect").asGraph.SetNativeObject(new GoWrapper(_771));
+            GameObject titleEffect = ResLoadManager.getRes("Prefab/languang");
+            titleEffect.transform.localScale = new Vector3(140, 140, 140);
+            mainView.GetChild("title").asCom.GetChild("effect").asGraph.SetNativeObject(new GoWrapper(titleEffect));
             
-            GameObject _10 = ResLoadManager.getRes("Prefab/10bei");
-            mainView.GetChild("icon").asCom.GetChild("effect1").asGraph.SetNativeObject(new GoWrapper(_10));
+            GameObject bonus10Effect = ResLoadManager.getRes("Prefab/10bei");
+            mainView.GetChild("icon").asCom.GetChild("effect1").asGraph.SetNativeObject(new GoWrapper(bonus10Effect));
 
-            GameObject _15 = ResLoadManager.getRes("Prefab/15bei");
-            mainView.GetChild("icon").asCom.GetChild("effect2").asGraph.SetNativeObject(new GoWrapper(_15));
+            GameObject bonus15Effect = ResLoadManager.getRes("Prefab/15bei");
+            mainView.GetChild("icon").asCom.GetChild("effect2").asGraph.SetNativeObject(new GoWrapper(bonus15Effect));
 
-            GameObject _20 = ResLoadManager.getRes("Prefab/20bei");
-            mainView.GetChild("icon").asCom.GetChild("effect3").asGraph.SetNativeObject(new GoWrapper(_20));
+            GameObject bonus20Effect = ResLoadManager.getRes("Prefab/20bei");
+            mainView.GetChild("icon").asCom.GetChild("effect3").asGraph.SetNativeObject(new GoWrapper(bonus20Effect));
             
 
-            GameObject _772 = ResLoadManager.getRes("Prefab/lihe");
-            _772.transform.localScale = new Vector3(250, 250, 250);
-            _772.transform.localPosition = new Vector3(0, 0, 1000);
-            _772.transform.localEulerAngles = new Vector3(18.14f, -145.95f, 11.8f);
+            GameObject giftBox = ResLoadManager.getRes("Prefab/lihe");
+            giftBox.transform.localScale = new Vector3(250, 250, 250);
+            giftBox.transform.localPosition = new Vector3(0, 0, 1000);
+            giftBox.transform.localEulerAngles = new Vector3(18.14f, -145.95f, 11.8f);
             
-            mainView.GetChild("btn").asGraph.SetNativeObject(new GoWrapper(_772));
+            mainView.GetChild("btn").asGraph.SetNativeObject(new GoWrapper(giftBox));
 
             // Clearing both handlers first keeps a button from ending up with two listeners.
             mainView.GetChild("btn2").onClick.Remove(getGift);
