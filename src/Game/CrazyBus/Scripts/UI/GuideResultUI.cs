@@ -164,8 +164,8 @@ namespace Game.CrazyBus.Scripts.UI
             UnityEngine.GameObject effect = ResLoadManager.getRes("Prefab/tuowei");
             // Scales effects to the screen area relative to 1334x750, where the factor is 132. At
             // 2668x1500 it becomes 132 * 2 * 2 = 528.
-            float num4 = 132f * (GRoot.inst.height / 750f * GRoot.inst.width / 1334f);
-            effect.transform.localScale = new UnityEngine.Vector3(num4, num4, num4);
+            float scale = 132f * (GRoot.inst.height / 750f * GRoot.inst.width / 1334f);
+            effect.transform.localScale = new UnityEngine.Vector3(scale, scale, scale);
             GComponent item = UIPackage.CreateObject("UI_CrazyBus", "ExpEffect") as GComponent;
             mainView.AddChild(item);
             UnityEngine.Vector2 pos1 = myItem.GetChild("n10").LocalToGlobal(UnityEngine.Vector2.zero);
@@ -194,8 +194,8 @@ namespace Game.CrazyBus.Scripts.UI
                 return;
             playNum++;
             UnityEngine.GameObject effect = ResLoadManager.getRes("Prefab/tuowei");
-            float num4 = 132f * (GRoot.inst.height / 750f * GRoot.inst.width / 1334f);
-            effect.transform.localScale = new UnityEngine.Vector3(num4, num4, num4);
+            float scale = 132f * (GRoot.inst.height / 750f * GRoot.inst.width / 1334f);
+            effect.transform.localScale = new UnityEngine.Vector3(scale, scale, scale);
             GComponent item = UIPackage.CreateObject("UI_CrazyBus", "ExpEffect") as GComponent;
             mainView.AddChild(item);
             UnityEngine.Vector2 pos1 = myItem.GetChild("n10").LocalToGlobal(UnityEngine.Vector2.zero);
@@ -217,15 +217,15 @@ namespace Game.CrazyBus.Scripts.UI
             if (count < 3)
             {
                 UnityEngine.GameObject effect2 = ResLoadManager.getRes("Prefab/2jisuanhua");
-                float num4 = 132f * (GRoot.inst.height / 750f * GRoot.inst.width / 1334f);
-                effect2.transform.localScale = new UnityEngine.Vector3(num4, num4, num4);
+                float scale = 132f * (GRoot.inst.height / 750f * GRoot.inst.width / 1334f);
+                effect2.transform.localScale = new UnityEngine.Vector3(scale, scale, scale);
                 mainView.GetChild("effect").asGraph.SetNativeObject(new GoWrapper(effect2));
             }
             else
             {
                 UnityEngine.GameObject effect2 = ResLoadManager.getRes("Prefab/1jisuanhua");
-                float num4 = 132f * (GRoot.inst.height / 750f * GRoot.inst.width / 1334f);
-                effect2.transform.localScale = new UnityEngine.Vector3(num4, num4, num4);
+                float scale = 132f * (GRoot.inst.height / 750f * GRoot.inst.width / 1334f);
+                effect2.transform.localScale = new UnityEngine.Vector3(scale, scale, scale);
                 mainView.GetChild("effect").asGraph.SetNativeObject(new GoWrapper(effect2));
             }
         }
@@ -401,7 +401,7 @@ namespace Game.CrazyBus.Scripts.UI
                 {
                     Timers.inst.Add(0.1f, (int)(myScore / 10) - 1, playExpEffect);
                 }
-                Timers.inst.Add(0.1f * (float)(myScore / 10), 1, playExpEffect2);
+                Timers.inst.Add(0.1f * (myScore / 10), 1, playExpEffect2);
             }
             else
             {

@@ -35,8 +35,8 @@ namespace Game.CrazyBus.Scripts.UI
             mainView.GetChild("playBtn").asCom.GetChild("effectBtn").asGraph.SetNativeObject(new GoWrapper(effect));
 
             UnityEngine.GameObject title = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(UnityEngine.Resources.Load("Prefab/Title"));
-            float num4 = 132f * (GRoot.inst.height / 750f * GRoot.inst.width / 1334f);
-            title.transform.localScale = new UnityEngine.Vector3(num4, num4, num4);
+            float scale = 132f * (GRoot.inst.height / 750f * GRoot.inst.width / 1334f);
+            title.transform.localScale = new UnityEngine.Vector3(scale, scale, scale);
             mainView.GetChild("n47").asCom.GetChild("title").asGraph.SetNativeObject(new GoWrapper(title));
 
 
