@@ -16,7 +16,7 @@ public class Car : MonoBehaviour {
 	Vector3 direction;
 	Vector3 prevPos;
 	Vector3 currentPos;
-	Vector3 mosuePos = new Vector3 (0,0,0);
+	Vector3 mousePos = new Vector3 (0,0,0);
 	[SerializeField] float sensitivity=0.01f;
 	/// <summary>
 	/// Setter caps the vector's length at 1, so accumulated mouse drags can never push it past unit
@@ -74,7 +74,7 @@ public class Car : MonoBehaviour {
 
 		if (bStay) {
 
-			mosuePos = Input.mousePosition;
+			mousePos = Input.mousePosition;
 
 			prevPos = currentPos;
 

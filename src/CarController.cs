@@ -1174,7 +1174,7 @@ using UnityEngine;
       }
     }
 
-    public float _localVelovity()
+    public float _localVelocity()
     {
       return rb.transform.InverseTransformDirection(rb.velocity).z;
     }
@@ -1209,7 +1209,7 @@ using UnityEngine;
 
     private float RotateSensitivity = 0.05f;
 
-	private Vector3 angelOffset = new Vector3 (0, 360, 0);
+	private Vector3 angleOffset = new Vector3 (0, 360, 0);
 	private float rotationValue = 0.8f;
 
 	private string isAutoTurn = "Null";

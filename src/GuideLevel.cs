@@ -238,7 +238,7 @@ public class GuideLevel : BaseSprite {
 
 	void onNextGuide11(){
 		step = 11;
-		UIManager.GetInstance ().showFightWarming ();
+		UIManager.GetInstance ().showFightWarning ();
 		doOnce (2.5f, onNextGuide12, null);
 	}
 
@@ -329,7 +329,7 @@ public class GuideLevel : BaseSprite {
 		// Skip pickups while paused so the scripted camera steps are not skipped ahead.
 		if (Time.timeScale == 0)
 			return;
-		List<GameObject> colliderList = shop.GetComponent<Shop> ().colliers;
+		List<GameObject> colliderList = shop.GetComponent<Shop> ().colliders;
 		if (colliderList.Count > 0)
 		{
 			for(int i = 0;i<colliderList.Count;i++)

@@ -4,7 +4,7 @@ namespace Game.CrazyBus.Scripts{
 	public class Cop : MonoBehaviour {
 		GameObject player;
 
-		float RoatateValue = 6;
+		float RotateValue = 6;
 		float Speed = 0.4f;
 
 		public void SetTarget(GameObject obj){
@@ -17,7 +17,7 @@ namespace Game.CrazyBus.Scripts{
 			if (player != null) {
 				Vector3 target = player.transform.position - this.transform.position;
 				// Turn rate scales with |x| + |z| of the offset.
-				this.transform.rotation = Quaternion.RotateTowards (this.transform.rotation, Quaternion.LookRotation (target), (Mathf.Abs (target.x) + Mathf.Abs (target.z)) * RoatateValue * Time.deltaTime); 
+				this.transform.rotation = Quaternion.RotateTowards (this.transform.rotation, Quaternion.LookRotation (target), (Mathf.Abs (target.x) + Mathf.Abs (target.z)) * RotateValue * Time.deltaTime); 
 				// Moves a fixed 0.4 units per frame in local forward, so speed depends on frame
 				// rate.
 				this.transform.Translate (Vector3.forward * Speed);

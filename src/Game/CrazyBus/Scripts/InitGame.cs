@@ -28,7 +28,7 @@ namespace Game.CrazyBus.Scripts
         /// </summary>
         public GameObject cameraParent;
 
-        bool djVieo;
+        bool djVideo;
 
         /// <summary>
         /// 小车gameobject
@@ -118,13 +118,13 @@ namespace Game.CrazyBus.Scripts
 
         void djFail(object data)
         {
-            djVieo = false;
+            djVideo = false;
             intoFightScene(null);
         }
 
         void djSuccess(object data)
         {
-            djVieo = true;
+            djVideo = true;
             // Every third game by gameCount shows FightGift instead of going straight into the
             // fight.
             if (UserManager.GetInstance().gameCount % 3 == 0)
@@ -262,8 +262,8 @@ namespace Game.CrazyBus.Scripts
             GameObject _go = _data as GameObject;
             _go.GetComponent<Rigidbody>().isKinematic = false;
             // Spawn points are picked from a copy so randomRemove does not shrink pointList.
-            List<GameObject> copay = new List<GameObject>(pointList.ToArray());
-            _go.transform.position = MathUtil.randomRemove(copay).transform.position;
+            List<GameObject> copy = new List<GameObject>(pointList.ToArray());
+            _go.transform.position = MathUtil.randomRemove(copy).transform.position;
             _go.transform.eulerAngles = new Vector3(0, 0, 0);
 
             if (_go.GetComponent<SkinController>() != null)
@@ -321,8 +321,8 @@ namespace Game.CrazyBus.Scripts
         /// <param name="car"></param>
         void ResetCar(object car)
         {
-            List<GameObject> copay = new List<GameObject>(pointList.ToArray());
-            (car as GameObject).transform.position = MathUtil.randomRemove(copay).transform.position;
+            List<GameObject> copy = new List<GameObject>(pointList.ToArray());
+            (car as GameObject).transform.position = MathUtil.randomRemove(copy).transform.position;
         }
 
 
@@ -396,10 +396,10 @@ namespace Game.CrazyBus.Scripts
             initPointList();
             // One shared copy of the points is used for the player and the AI so randomRemove
             // gives each car a different start point; the player draws first.
-            List<GameObject> copay = new List<GameObject>(pointList.ToArray());
+            List<GameObject> copy = new List<GameObject>(pointList.ToArray());
 
-            initMy(copay);
-            initAI(copay);
+            initMy(copy);
+            initAI(copy);
             initPoliceCar();
             UIManager.GetInstance().showFight();
             UIManager.GetInstance().hideCopUI();
@@ -526,10 +526,10 @@ namespace Game.CrazyBus.Scripts
 
             //初始化商店
             GameObject[] parent = GameObject.FindGameObjectsWithTag("ShopPoint");
-            List<GameObject> copay = new List<GameObject>();
+            List<GameObject> copy = new List<GameObject>();
             for (int i = 0; i < parent.Length; i++)
             {
-                copay.Add(parent[i]);
+                copy.Add(parent[i]);
             }
 
             // shopNum stops are drawn without repeat, so there must be at least shopNum ShopPoint
@@ -537,7 +537,7 @@ namespace Game.CrazyBus.Scripts
             for (int i = 0; i < shopNum; i++)
             {
                 GameObject people = GameObject.Instantiate((GameObject)Resources.Load("Prefab/Shop"));
-                GameObject temp = MathUtil.randomRemove(copay);
+                GameObject temp = MathUtil.randomRemove(copy);
                 people.transform.position = temp.transform.position;
                 hasPoint.Add(temp);
                 people.AddComponent<Shop>();
@@ -559,7 +559,7 @@ namespace Game.CrazyBus.Scripts
 
             for (int i = 0; i < shopList.Count; i++)
             {
-                List<GameObject> colliders = shopList[i].GetComponent<Shop>().colliers;
+                List<GameObject> colliders = shopList[i].GetComponent<Shop>().colliders;
                 if (colliders.Count > 0)
                 {
                     for (int j = 0; j < colliders.Count; j++)
@@ -672,16 +672,16 @@ namespace Game.CrazyBus.Scripts
             }
 
             GameObject[] parent = GameObject.FindGameObjectsWithTag("ShopPoint");
-            List<GameObject> copay = new List<GameObject>();
+            List<GameObject> copy = new List<GameObject>();
             for (int i = 0; i < parent.Length; i++)
             {
                 // Points already holding a stop are excluded so two stops never share a point;
                 // point is drawn before the vacated point is released, so it is never the point
                 // just emptied.
                 if (hasPoint.Contains(parent[i])) continue;
-                copay.Add(parent[i]);
+                copy.Add(parent[i]);
             }
-            GameObject point = MathUtil.randomRemove(copay);
+            GameObject point = MathUtil.randomRemove(copy);
 
             // Exact float comparison is relied on because stop positions are copied straight from
             // point transforms; the loop does not step back after RemoveAt, so one of two adjacent
@@ -800,13 +800,13 @@ namespace Game.CrazyBus.Scripts
                     if (UI.UIManager.GetInstance().getFight().count <= 60 && UI.UIManager.GetInstance().getFight().count >= 59)
                     {
 
-                        UI.UIManager.GetInstance().showFightWarming();
+                        UI.UIManager.GetInstance().showFightWarning();
                     }
                     else
                     {
                         if (UI.UIManager.GetInstance().getFight() != null)
                         {
-                            UI.UIManager.GetInstance().hideFightWarming();
+                            UI.UIManager.GetInstance().hideFightWarning();
                         }
                     }
                 }

@@ -4,7 +4,7 @@ using UnityEngine;
 namespace Game.CrazyBus.Scripts{
 public class MoveScript:MonoBehaviour
 {
-    private Vector3 mosuePos = new Vector3(0,0,0);
+    private Vector3 mousePos = new Vector3(0,0,0);
 
     private float RotateSensitivity = 0.05f;
 
@@ -190,7 +190,7 @@ public class MoveScript:MonoBehaviour
         }
         if (mousePressed)
         {
-            mosuePos = Input.mousePosition;
+            mousePos = Input.mousePosition;
             prevPos = currentPos;
             currentPos = Input.mousePosition;
 

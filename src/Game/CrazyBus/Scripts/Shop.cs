@@ -5,7 +5,7 @@ namespace Game.CrazyBus.Scripts
     public class Shop : MonoBehaviour
     {
         private Vector3 pos;
-        public List<GameObject> colliers=new List<GameObject>();
+        public List<GameObject> colliders=new List<GameObject>();
         public List<GameObject> TargetCar=new List<GameObject>();
 
         // Start is called before the first frame update
@@ -27,7 +27,7 @@ namespace Game.CrazyBus.Scripts
             if (other.gameObject.layer == LayerMask.NameToLayer("Car"))
             {
                 // Each enter adds an entry, so a car with two colliders is listed twice.
-                colliers.Add(other.gameObject);
+                colliders.Add(other.gameObject);
                 // Needs children named lv and huang, or Find returns null and this throws.
                 this.transform.Find("lv").gameObject.SetActive(true);
                 this.transform.Find("huang").gameObject.SetActive(false);
@@ -37,10 +37,10 @@ namespace Game.CrazyBus.Scripts
         {
             if (other.gameObject.layer == LayerMask.NameToLayer("Car"))
             {
-                colliers.Remove(other.gameObject);
+                colliders.Remove(other.gameObject);
                 // Remove drops one entry per exit. huang returns only after every entered collider
                 // has left.
-                if (colliers.Count == 0)
+                if (colliders.Count == 0)
                 {
                     this.transform.Find("lv").gameObject.SetActive(false);
                     this.transform.Find("huang").gameObject.SetActive(true);

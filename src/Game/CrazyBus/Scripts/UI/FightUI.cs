@@ -594,7 +594,7 @@ namespace Game.CrazyBus.Scripts.UI
         /// <summary>
         /// 展示警力来袭
         /// </summary>
-        public void showFightWarming()
+        public void showFightWarning()
         {
             if(isPeopleEffect==false)
             {
@@ -614,7 +614,7 @@ namespace Game.CrazyBus.Scripts.UI
         /// <summary>
         /// 警力来袭隐藏，暂时没有功能
         /// </summary>
-        public void hideFightWarming()
+        public void hideFightWarning()
         {
             
 
@@ -731,7 +731,7 @@ namespace Game.CrazyBus.Scripts.UI
             shopList.Clear();
             GameObject[] list = GameObject.FindGameObjectsWithTag("Shop");
 
-            List<int> orignalArr=new List<int>(){100,80,30,30};
+            List<int> originalArr=new List<int>(){100,80,30,30};
             List<int> rateArr=new List<int>(){10,20,35,35};
             
 
@@ -742,7 +742,7 @@ namespace Game.CrazyBus.Scripts.UI
 
 
                 int num=0;
-             num=MathUtil.randomArrayByValue(orignalArr,rateArr);
+             num=MathUtil.randomArrayByValue(originalArr,rateArr);
 
                 ObjArrow _obj = new ObjArrow(list[i],mainView,0,"载客点",num);
 

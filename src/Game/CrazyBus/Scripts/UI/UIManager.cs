@@ -76,17 +76,17 @@ namespace Game.CrazyBus.Scripts.UI
 			fight = new FightUI ();
 		}
 
-		public void showFightWarming ()
+		public void showFightWarning ()
 		{
 			if (fight != null) {
-				fight.showFightWarming ();
+				fight.showFightWarning ();
 			}
 		}
 
-		public void hideFightWarming ()
+		public void hideFightWarning ()
 		{
 			if (fight != null) {
-				fight.hideFightWarming ();
+				fight.hideFightWarning ();
 			}
 		}
 
