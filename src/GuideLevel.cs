@@ -157,11 +157,11 @@ public class GuideLevel : BaseSprite {
 		UIManager.GetInstance ().addShopValue (shop, 100);
 	}
 	void onNextGuide5(){
-		List<GameObject> cars = new List<GameObject> ();
+		List<GameObject> points = new List<GameObject> ();
 		// All objects tagged Point become the rival's route.
 		var point = GameObject.FindGameObjectsWithTag ("Point");
 		for (int i = 0; i < point.Length; i++) {
-			cars.Add(point[i]);
+			points.Add(point[i]);
 		}
 			
 
@@ -169,7 +169,7 @@ public class GuideLevel : BaseSprite {
 		car = GameObject.Instantiate (Resources.Load ("Prefab/Car5")) as GameObject;
 		car.tag = "Enemy";
 		car.transform.position = new Vector3 (-1.19f, 0, 3.9f);
-		car.GetComponent<CarAI> ().pointList = cars;
+		car.GetComponent<CarAI> ().pointList = points;
 		car.GetComponent<CarAI> ().ChangeTarget (shop);
 		car.transform.Find("HeadCollider").GetComponent<HitScript>().skin= "Small";
 		car.AddComponent<PeopleNum> ();
@@ -335,11 +335,11 @@ public class GuideLevel : BaseSprite {
 			for(int i = 0;i<colliderList.Count;i++)
 			{
 				// Only colliders carrying HitAssist with a root set can be handled here.
-				GameObject rootGameObject = (colliderList [i].gameObject.GetComponent<HitAssist> ().rootGameObject).gameObject;
-				PeopleNum num  = rootGameObject.GetComponent<PeopleNum> ();
-				if (num != null)
+				GameObject rootGameObject = colliderList [i].gameObject.GetComponent<HitAssist> ().rootGameObject;
+				PeopleNum peopleNum = rootGameObject.GetComponent<PeopleNum> ();
+				if (peopleNum != null)
 				{
-					num.AddPeople (1);
+					peopleNum.AddPeople (1);
 					if (rootGameObject == myCar) {
 						myCar.GetComponent<PeopleNum> ().say (colliderList.Count);
 					}

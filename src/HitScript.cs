@@ -97,11 +97,11 @@ public class HitScript : MonoBehaviour
 			// ray that struck. The collider must carry HitAssist pointing at its car root.
 			if (Physics.Raycast (PosCenter, DirCenter, out hit, checkLen, 1 << 10) || Physics.Raycast (PosCenterLeft, DirCenter, out hit, checkLen, 1 << 10) || Physics.Raycast (PosCenterRight, DirCenter, out hit, checkLen, 1 << 10)) {
 
-				GameObject gameObject = hit.collider.gameObject.GetComponent<HitAssist> ().rootGameObject;
+				GameObject hitGameObject = hit.collider.gameObject.GetComponent<HitAssist> ().rootGameObject;
 
-				hitPeopleNum = gameObject.GetComponent<PeopleNum> ();
+				hitPeopleNum = hitGameObject.GetComponent<PeopleNum> ();
 
-				hitCarcontroller = gameObject.GetComponent<CarController> ();
+				hitCarcontroller = hitGameObject.GetComponent<CarController> ();
 
 				if (this.gameObject.transform.parent.gameObject.tag == "Cop" && !hitCarcontroller.isCopProtect) {
 
@@ -109,11 +109,11 @@ public class HitScript : MonoBehaviour
 					// cop until the flag is cleared elsewhere.
 					hitCarcontroller.isCopProtect = true;
 					//对警车时
-					if (gameObject == this.gameObject.transform.parent.gameObject.GetComponent<CarAI> ().Target) {
+					if (hitGameObject == this.gameObject.transform.parent.gameObject.GetComponent<CarAI> ().Target) {
 						
-						if (gameObject.tag == "Car") {
+						if (hitGameObject.tag == "Car") {
 
-							UIManager.GetInstance ().showCatch (gameObject);
+							UIManager.GetInstance ().showCatch (hitGameObject);
 
 							AudioManager.instance.shakeLong ();
 
@@ -125,13 +125,13 @@ public class HitScript : MonoBehaviour
 							}
 							
 
-						} else if (gameObject.tag == "Enemy") {
+						} else if (hitGameObject.tag == "Enemy") {
 							// A caught enemy is frozen, the cop is reset, people are refreshed at
 							// its position and the car is reborn.
-							gameObject.GetComponent<Rigidbody> ().isKinematic = true;
+							hitGameObject.GetComponent<Rigidbody> ().isKinematic = true;
 							EventManager.GetInstance.DispatchEvent ("ResetCop", null);
-							EventManager.GetInstance.DispatchEvent ("RefreshPeople", gameObject.transform.position);
-							EventManager.GetInstance.DispatchEvent ("RebornCar", gameObject);
+							EventManager.GetInstance.DispatchEvent ("RefreshPeople", hitGameObject.transform.position);
+							EventManager.GetInstance.DispatchEvent ("RebornCar", hitGameObject);
 							hitPeopleNum.CopHitPeople ();
 						}
 
@@ -146,7 +146,7 @@ public class HitScript : MonoBehaviour
 						eff.AddComponent<Effect> ();
 					}
 					
-				} else if (this.gameObject.transform.parent.gameObject.tag != "Cop" && gameObject.tag != "Cop" && !carcontroller.isProtect && !hitCarcontroller.isProtect) {
+				} else if (this.gameObject.transform.parent.gameObject.tag != "Cop" && hitGameObject.tag != "Cop" && !carcontroller.isProtect && !hitCarcontroller.isProtect) {
 
 					// Knockback is scaled down when a smaller car hits a bigger one: Small into
 					// Mid 0.2, Small into Big 0.1, Mid into Big 0.2. Otherwise it is 1.
@@ -203,7 +203,7 @@ public class HitScript : MonoBehaviour
 					// The attacker gets a speed boost after every normal hit.
 					carcontroller.AddSpeed ();
 
-					if (gameObject.tag == "Car") {
+					if (hitGameObject.tag == "Car") {
 						AudioManager.instance.shakeLong ();
 					}
 					if (this.gameObject.transform.parent.gameObject.tag == "Car") {
@@ -218,7 +218,7 @@ public class HitScript : MonoBehaviour
 
 					// The hit sound plays only when the target is inside the camera viewport, so
 					// the camera from Start must exist.
-					Vector3 pos = camera.WorldToViewportPoint (gameObject.gameObject.transform.position);
+					Vector3 pos = camera.WorldToViewportPoint (hitGameObject.transform.position);
 					if (pos.x > 0 && pos.x < 1 && pos.y > 0 && pos.y < 1) {
 						AudioManager.instance.playHit ();
 					}

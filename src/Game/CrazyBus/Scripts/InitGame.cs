@@ -429,10 +429,10 @@ namespace Game.CrazyBus.Scripts
         private void initPointList()
         {
             pointList.Clear();
-            GameObject[] parent = GameObject.FindGameObjectsWithTag("Point");
-            for (int i = 0; i < parent.Length; i++)
+            GameObject[] points = GameObject.FindGameObjectsWithTag("Point");
+            for (int i = 0; i < points.Length; i++)
             {
-                pointList.Add(parent[i]);
+                pointList.Add(points[i]);
             }
         }
 
@@ -525,11 +525,11 @@ namespace Game.CrazyBus.Scripts
             shopPosList.Clear();
 
             //初始化商店
-            GameObject[] parent = GameObject.FindGameObjectsWithTag("ShopPoint");
+            GameObject[] points = GameObject.FindGameObjectsWithTag("ShopPoint");
             List<GameObject> copy = new List<GameObject>();
-            for (int i = 0; i < parent.Length; i++)
+            for (int i = 0; i < points.Length; i++)
             {
-                copy.Add(parent[i]);
+                copy.Add(points[i]);
             }
 
             // shopNum stops are drawn without repeat, so there must be at least shopNum ShopPoint
@@ -537,9 +537,9 @@ namespace Game.CrazyBus.Scripts
             for (int i = 0; i < shopNum; i++)
             {
                 GameObject people = GameObject.Instantiate((GameObject)Resources.Load("Prefab/Shop"));
-                GameObject temp = MathUtil.randomRemove(copy);
-                people.transform.position = temp.transform.position;
-                hasPoint.Add(temp);
+                GameObject point = MathUtil.randomRemove(copy);
+                people.transform.position = point.transform.position;
+                hasPoint.Add(point);
                 people.AddComponent<Shop>();
                 shopList.Add(people);
                 shopPosList.Add(people.transform.position);
@@ -671,15 +671,15 @@ namespace Game.CrazyBus.Scripts
                 }
             }
 
-            GameObject[] parent = GameObject.FindGameObjectsWithTag("ShopPoint");
+            GameObject[] points = GameObject.FindGameObjectsWithTag("ShopPoint");
             List<GameObject> copy = new List<GameObject>();
-            for (int i = 0; i < parent.Length; i++)
+            for (int i = 0; i < points.Length; i++)
             {
                 // Points already holding a stop are excluded so two stops never share a point;
                 // point is drawn before the vacated point is released, so it is never the point
                 // just emptied.
-                if (hasPoint.Contains(parent[i])) continue;
-                copy.Add(parent[i]);
+                if (hasPoint.Contains(points[i])) continue;
+                copy.Add(points[i]);
             }
             GameObject point = MathUtil.randomRemove(copy);
 

@@ -109,10 +109,6 @@ public class MoveScript:MonoBehaviour
         }
 
 
-        float ratio = 2;
-        float current = 0.2f;
-        ratio = current / (current + 1) + 1;
-
         Vector3 targetDir = Direction;
         // Squaring while keeping the sign softens small drags: 0.5 becomes 0.25 and -0.5 becomes
         // -0.25.
@@ -121,17 +117,17 @@ public class MoveScript:MonoBehaviour
 
         if (targetDir.magnitude > 0)
         {
-            Vector3 fortar =
+            Vector3 newDir =
             Vector3.Slerp(transform.forward, targetDir, RotateSensitivity);
-            Quaternion nextRot2 =
-            Quaternion.LookRotation(fortar, Vector3.up);
-            rigid.transform.rotation = nextRot2;
+            Quaternion rotation =
+            Quaternion.LookRotation(newDir, Vector3.up);
+            rigid.transform.rotation = rotation;
 
              
-                   Vector3 direction = transform.TransformDirection(Vector3.down);
+                   Vector3 down = transform.TransformDirection(Vector3.down);
                     
                     // Looks 3 units below the vehicle for ground.
-                    isHit = Physics.Raycast (transform.position, direction, out raycastHit,3);
+                    isHit = Physics.Raycast (transform.position, down, out raycastHit,3);
                     AddDownForce();
                     
                     // With no ground below, the velocity is left unchanged instead of being driven
@@ -140,7 +136,7 @@ public class MoveScript:MonoBehaviour
                         return;
                     }
 
-            lastPos = Vector3.Lerp(lastPos, fortar, 0.05f);
+            lastPos = Vector3.Lerp(lastPos, newDir, 0.05f);
             // Top speed is 30 when acce reaches 1.
             rigid.velocity = transform.forward * 30 * acce;
             
