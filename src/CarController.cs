@@ -480,8 +480,7 @@ using UnityEngine;
           _LocalVelocityTarget.z = _LocalVelocityTarget.z * Coeff;
           _LocalVelocityTarget.x = _LocalVelocityTarget.x * CoeffZ;
           rb.AddRelativeForce(_LocalVelocityTarget * BrakeForce, ForceMode.Force);
-          Vector3 ApplyForce = new Vector3(0, 0, 0);
-          ApplyForce = t_ApplyForce.position;
+          Vector3 ApplyForce = t_ApplyForce.position;
 
           // tmpmulti eases toward a quarter when reversing and toward full when going forward, at
           // 4 per second of Lerp rate.

@@ -45,9 +45,8 @@ namespace Game.CrazyBus.Scripts
         {
             // The model is only swapped in OnCompleteBig after the car has grown to 1.25, so the
             // change happens mid-pop and is hidden by the bounce back to 1.
-            var a=gameObject.transform.DOScale(new Vector3(1.25f,1.25f,1.25f),0.2f).SetDelay(0.1f).SetEase(Ease.Linear);
-            a.OnComplete(OnCompleteBig);
-            var b = gameObject.transform.Find("shengji2").transform.DOScale(new Vector3(0.0575f, 0.0575f, 0.0575f), 0.2f);
+            gameObject.transform.DOScale(new Vector3(1.25f,1.25f,1.25f),0.2f).SetDelay(0.1f).SetEase(Ease.Linear).OnComplete(OnCompleteBig);
+            gameObject.transform.Find("shengji2").transform.DOScale(new Vector3(0.0575f, 0.0575f, 0.0575f), 0.2f);
 
             // Toggling the effect off and on restarts its particle playback even if it was already
             // active.
@@ -63,9 +62,8 @@ namespace Game.CrazyBus.Scripts
 
         public void changeMidCar()
         {
-            var a = gameObject.transform.DOScale(new Vector3(1.25f, 1.25f, 1.25f), 0.2f).SetDelay(0.1f).SetEase(Ease.Linear);
-            a.OnComplete(OnCompleteMid);
-            var b = gameObject.transform.Find("shengji1").transform.DOScale(new Vector3(0.0575f, 0.0575f, 0.0575f), 0.2f);
+            gameObject.transform.DOScale(new Vector3(1.25f, 1.25f, 1.25f), 0.2f).SetDelay(0.1f).SetEase(Ease.Linear).OnComplete(OnCompleteMid);
+            gameObject.transform.Find("shengji1").transform.DOScale(new Vector3(0.0575f, 0.0575f, 0.0575f), 0.2f);
 
             gameObject.transform.Find("shengji1").gameObject.SetActive(false);
             gameObject.transform.Find("shengji1").gameObject.SetActive(true);
@@ -78,8 +76,7 @@ namespace Game.CrazyBus.Scripts
         public void changeSmallCar()
         {
             // Shrinking has no delay and no level-up effect, unlike growing.
-            var a=gameObject.transform.DOScale(new Vector3(1.25f, 1.25f, 1.25f), 0.2f).SetEase(Ease.Linear);
-            a.OnComplete(OnCompleteSmall);
+            gameObject.transform.DOScale(new Vector3(1.25f, 1.25f, 1.25f), 0.2f).SetEase(Ease.Linear).OnComplete(OnCompleteSmall);
         }
         void OnCompleteSmall()
         {

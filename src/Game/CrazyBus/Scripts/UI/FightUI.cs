@@ -741,8 +741,7 @@ namespace Game.CrazyBus.Scripts.UI
             {
 
 
-                int num=0;
-             num=MathUtil.randomArrayByValue(originalArr,rateArr);
+                int num=MathUtil.randomArrayByValue(originalArr,rateArr);
 
                 ObjArrow _obj = new ObjArrow(list[i],mainView,0,"载客点",num);
 

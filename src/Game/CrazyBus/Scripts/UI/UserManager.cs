@@ -48,15 +48,11 @@ namespace Game.CrazyBus.Scripts.UI
 			exp = PlayerPrefs.GetInt ("exp", 0);
 			levels = PlayerPrefs.GetInt ("levels", 0);
 			currentSkin = PlayerPrefs.GetInt ("currentSkin", 0);
-			var skinName = new string[] { "默认皮肤", "玩5局游戏", "一局内载客数达到300", "一局内载客数达到480", "获得第一名3次", "登录3天" };
 			// Entries look like "n,value" joined by '|', where n is the 1-based skin number. In
 			// skins, value is task progress, and 999 is written on unlock. In isNewSkin, 0 means
 			// not reached, 1 means reached and not yet seen, and 2 means seen.
-			var temp = PlayerPrefs.GetString ("skins", "1,0|2,0|3,0|4,0|5,0|6,0");
-			var temp2 = PlayerPrefs.GetString ("isNewSkin", "1,0|2,0|3,0|4,0|5,0|6,0");
-
-			skins = temp.Split ('|');
-			isNewSkins = temp2.Split ('|');
+			skins = PlayerPrefs.GetString ("skins", "1,0|2,0|3,0|4,0|5,0|6,0").Split ('|');
+			isNewSkins = PlayerPrefs.GetString ("isNewSkin", "1,0|2,0|3,0|4,0|5,0|6,0").Split ('|');
 
 			isNewGuide = PlayerPrefs.GetInt ("isNewGuide", 1);
 			isSound = PlayerPrefs.GetInt ("isSound", 1);
